@@ -172,7 +172,12 @@ namespace ValriVia
                 model.SoundAlarmEnbled           = ReceiveBytes[39] == 1 ? false : true;
                 model.IntervalOfAlarm            = ReceiveBytes[41] | ReceiveBytes[42] << 8 | ReceiveBytes[43] << 16 | ReceiveBytes[44] << 24;
                 model.AlarmMode                  = (AlarmMode)ReceiveBytes[45];
-                model.TimeZone                   = ReceiveBytes[46];
+                // Bit 7 is the sign and the low 7 bits count half hours, as SetConfiguration
+                // writes it.
+                if ((ReceiveBytes[46] & 0x80) == 0x80)
+                    model.TimeZone               = -(double)(ReceiveBytes[46] & 0x7F) / 2;
+                else
+                    model.TimeZone               = (double)ReceiveBytes[46] / 2;
                 model.IsDisableStopFunction      = ByteToBool(ReceiveBytes, 47);
                 model.IsMarkEventEnabled         = ByteToBool(ReceiveBytes, 48);
                 // Only 0 means Stop_Recording. Every other byte value maps to Continuous_FIFO.
@@ -212,9 +217,10 @@ namespace ValriVia
                 list = new List<DataModel>();
                 DataModel temp;
                 // Byte 59 of the reply holds the record count. Every record gets the same 32-bit
-                // value built from bytes 3..6.
+                // value built from bytes 3..6. Record i is four bytes from 7 + i*4: Data1, then
+                // Data2.
                 for (int i = 0; i < ReceiveBytes[59]; i++){
-                    temp = new DataModel(ReceiveBytes[3] | ReceiveBytes[4] << 8 | ReceiveBytes[5] << 16 | ReceiveBytes[6] << 24, ConvertByteToDecimal(ReceiveBytes, 7 + i*2), ConvertByteToDecimal(ReceiveBytes, 8 + i*2));
+                    temp = new DataModel(ReceiveBytes[3] | ReceiveBytes[4] << 8 | ReceiveBytes[5] << 16 | ReceiveBytes[6] << 24, ConvertByteToDecimal(ReceiveBytes, 7 + i*4), ConvertByteToDecimal(ReceiveBytes, 9 + i*4));
                     list.Add(temp);
                 }
             }
@@ -248,8 +254,9 @@ namespace ValriVia
                 model = new DeviceInformationModel();
                 model.IsValid                        = ByteToBool(ReceiveBytes, 3);
                 model.IsTestMode                     = ByteToBool(ReceiveBytes, 4);
-                // Only 0 maps to T1XD_EMR00. Any other value maps to TH1XD_EMR00.
-                if (ReceiveBytes[6] == 0)
+                // Only 1 maps to T1XD_EMR00, as SetDeviceInformation writes it. Any other value
+                // maps to TH1XD_EMR00.
+                if (ReceiveBytes[6] == 1)
                 {
                     model.DeviceType                 = DeviceType.T1XD_EMR00;
                 }
@@ -385,8 +392,27 @@ namespace ValriVia
             return model;
         }
 
+        /// <summary>
+        /// The offset is sent high byte first, as in GetData, and the values as signed tenths, low
+        /// byte first, as in SetConfiguration. The logger refuses it while recording.
+        /// </summary>
         public bool ModifyData(int offset, DataModel data){
-            return false;
+            // Check device exsist or not
+            if (ComDevice == null)
+            {
+                return false;
+            }
+            ComDevice.openPort();
+
+            int data1 = (int)(data.Data1 * 10);
+            int data2 = (int)(data.Data2 * 10);
+            byte[] pkg = { START_TAG, MODIFY_DATA_TAG, 0, (byte)(offset >> 24), (byte)(offset >> 16), (byte)(offset >> 8), (byte)(offset), (byte)data1, (byte)(data1 >> 8), (byte)data2, (byte)(data2 >> 8), 0, STOP_TAG };
+            byte[] ReceiveBytes = new byte[8];
+            pkg[11] = Check_code_caculate(pkg, pkg.Length - 2);
+            ComDevice.SendCommand(pkg, ref ReceiveBytes, RECEIVE_OVER_TIMR_IN_MILLISECOND);
+            ComDevice.closePort();
+
+            return Check_Received_package(ReceiveBytes, MODIFY_DATA_TAG, 3);
         }
 
         /// <summary>

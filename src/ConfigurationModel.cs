@@ -7,7 +7,7 @@ namespace ValriVia
     /// View model for one logger configuration; every setter raises change notification only when
     /// the value actually differs, so redundant assignments cause no binding refresh.
     /// </summary>
-    public class ConfigurationModel : NotificationObject
+    public partial class ConfigurationModel : NotificationObject
     {
         /// <summary>
         /// Backing fields for the interval split of Note; Note's setter writes them directly,

@@ -551,10 +551,11 @@ namespace ValriVia
 
                             // Byte 59 holds the record count. Every record gets the same value
                             // from bytes 3..6, read least significant byte first. GetData sends
-                            // its offset most significant byte first.
+                            // its offset most significant byte first. Record i is four bytes from
+                            // 7 + i * 4: Data1, then Data2.
                             for (int i = 0; i < ReceiveData[59]; i++)
                             {
-                                DataModel dataModel = new DataModel(ReceiveData[3] | (ReceiveData[4] << 8) | (ReceiveData[5] << 16) | (ReceiveData[6] << 24), ConvertByteToDecimal(ReceiveData, 7 + i * 2), ConvertByteToDecimal(ReceiveData, 8 + i * 2));
+                                DataModel dataModel = new DataModel(ReceiveData[3] | (ReceiveData[4] << 8) | (ReceiveData[5] << 16) | (ReceiveData[6] << 24), ConvertByteToDecimal(ReceiveData, 7 + i * 4), ConvertByteToDecimal(ReceiveData, 9 + i * 4));
                                 dataModelList.Add(dataModel);
                             }
                             OnDeviceDataArrived(this, dataModelList);
@@ -961,6 +962,23 @@ namespace ValriVia
         {
             if(!CheckHIDDeviceFirst())
                 return;
+            SendDataBuffer[0] = HIDService.START_TAG;
+            SendDataBuffer[1] = HIDService.MODIFY_DATA_TAG;
+            SendDataBuffer[2] = 0x00;
+            // The offset goes most significant byte first, as in GetData, and the values as signed
+            // 16-bit tenths, least significant byte first, as SetConfiguration sends the limits.
+            SendDataBuffer[3] = (Byte)(offset >> 24);
+            SendDataBuffer[4] = (Byte)(offset >> 16);
+            SendDataBuffer[5] = (Byte)(offset >> 8);
+            SendDataBuffer[6] = (Byte)offset;
+            SendDataBuffer[7] = (Byte)(Int32)(data.Data1 * 10M);
+            SendDataBuffer[8] = (Byte)((Int32)(data.Data1 * 10M) >> 8);
+            SendDataBuffer[9] = (Byte)(Int32)(data.Data2 * 10M);
+            SendDataBuffer[10] = (Byte)((Int32)(data.Data2 * 10M) >> 8);
+            // The check code at 11 covers bytes 0..10.
+            SendDataBuffer[11] = HIDService.Check_code_caculate(SendDataBuffer, 11);
+            SendDataBuffer[12] = HIDService.STOP_TAG;
+            SendDataPackage();
         }
         public void StopRecording()
         {

@@ -2,6 +2,7 @@ using ValriVia;
 using QuasaRex;
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
 
@@ -364,6 +365,12 @@ namespace ValriVia
             hIDService.OnReplyOnCommandArrived += Device_OnReplyOnCommandArrived;
             hIDService.OnDeviceDetectedStatusArrived += OnDeviceDetectedStatusArrived;
             hIDService.OnSetConfigurationSuccessArrived += OnSetConfigurationSuccessArrived;
+
+            // ShowCurTimer reads the selection from the first tick on: the PC's own UTC offset,
+            // else UTC+00:00.
+            double localTimeZone = TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours;
+            SelectedTimeZoneItem = timeZoneList.FirstOrDefault(item => item.TimeZoneNumber == localTimeZone)
+                ?? timeZoneList.First(item => item.TimeZoneNumber == 0);
 
             // The one-second tick refreshes the shown clocks and, every fifth second, polls the
             // logger.
