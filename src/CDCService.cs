@@ -216,11 +216,11 @@ namespace ValriVia
             {
                 list = new List<DataModel>();
                 DataModel temp;
-                // Byte 59 of the reply holds the record count. Every record gets the same 32-bit
-                // value built from bytes 3..6. Record i is four bytes from 7 + i*4: Data1, then
-                // Data2.
+                // Byte 59 of the reply holds the record count. Bytes 3..6 hold the first record's
+                // offset, and record i's is i more. Record i is four bytes from 7 + i*4: Data1,
+                // then Data2.
                 for (int i = 0; i < ReceiveBytes[59]; i++){
-                    temp = new DataModel(ReceiveBytes[3] | ReceiveBytes[4] << 8 | ReceiveBytes[5] << 16 | ReceiveBytes[6] << 24, ConvertByteToDecimal(ReceiveBytes, 7 + i*4), ConvertByteToDecimal(ReceiveBytes, 9 + i*4));
+                    temp = new DataModel((ReceiveBytes[3] | ReceiveBytes[4] << 8 | ReceiveBytes[5] << 16 | ReceiveBytes[6] << 24) + i, ConvertByteToDecimal(ReceiveBytes, 7 + i*4), ConvertByteToDecimal(ReceiveBytes, 9 + i*4));
                     list.Add(temp);
                 }
             }
@@ -532,7 +532,10 @@ namespace ValriVia
 
             byte[] SerialNumber = System.Text.Encoding.ASCII.GetBytes(deviceInformationModel.SerialNumber);
             if (SerialNumber.Length < 7)
+            {
+                ComDevice.closePort();
                 return false;
+            }
 
             byte[] pkg = new byte[36];
             byte[] ReceiveBytes = new byte[8];
@@ -598,7 +601,10 @@ namespace ValriVia
             byte[] RemarkByteArray = Encoding.ASCII.GetBytes(remark);
             // An empty remark is rejected instead of being sent as all spaces.
             if(RemarkByteArray.Length == 0)
+            {
+                ComDevice.closePort();
                 return false;
+            }
 
             int size;
             if(RemarkByteArray.Length >= 50)

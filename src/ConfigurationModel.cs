@@ -10,8 +10,9 @@ namespace ValriVia
     public partial class ConfigurationModel : NotificationObject
     {
         /// <summary>
-        /// Backing fields for the interval split of Note; Note's setter writes them directly,
-        /// bypassing the Hours/Minutes/Seconds setters so no recursive recalculation happens.
+        /// Backing fields for the interval split of Note; Note's setter writes them directly and
+        /// notifies them, bypassing the Hours/Minutes/Seconds setters so no recursive
+        /// recalculation happens.
         /// </summary>
         private int hours = 0;
         private int minutes = 0;
@@ -315,6 +316,10 @@ namespace ValriVia
                     hours = note / 3600;
                     minutes = (note % 3600) / 60;
                     seconds = (note % 60);
+                    RaisePropertyChanged("Hours");
+                    RaisePropertyChanged("Minutes");
+                    RaisePropertyChanged("Seconds");
+                    CalculateDaysFormNote();
                     RaisePropertyChanged("Note");
                 }
             } 
@@ -646,8 +651,8 @@ namespace ValriVia
             HighLimitHumidity2 = 0;
             LowLimitHumidity2 = 0;
             this.IsFahrenheit = false;
-            // Note is set before Minutes so Minutes is already 1 when assigned and no
-            // recalculation runs; both describe a 60 second interval.
+            // Note is set before Minutes so Minutes is already 1 when assigned and its setter
+            // has nothing to recalculate; both describe a 60 second interval.
             Note = 60;
             Minutes = 1;
             DelayStartTime = 0;
@@ -735,23 +740,20 @@ namespace ValriVia
             
         
         /// <summary>
-        /// Works in tenths of a degree with integer truncation, e.g. 98.6 gives 986, (666/9)*5 =
-        /// 370, so 37.0; dividing before multiplying by 5 loses up to 0.5 degree.
+        /// Works in exact decimal tenths of a degree and rounds to the nearest, e.g. 98.6 gives
+        /// 986, (666*5)/9 = 370, so 37.0.
         /// </summary>
         public decimal FahrenheitToCelsius(decimal temperature)
         {
-            // Values beyond int range after scaling by 10 throw OverflowException from the decimal
-            // cast.
-            int temp = (int)(temperature * 10);
-            temp = ((temp - 320) / 9) * 5;
-            decimal temp1 = (decimal)temp;
+            decimal temp = (temperature * 10 - 320) * 5 / 9;
+            decimal temp1 = Math.Round(temp);
             return temp1 / 10;
         }
 
 
         /// <summary>
         /// Exact decimal arithmetic, e.g. 37 gives 98.6, so a Celsius-Fahrenheit-Celsius round trip
-        /// can drift by the truncation above.
+        /// gives back the limit it started from.
         /// </summary>
         public decimal CelsiusToFahrenheit(decimal temperature)
         {

@@ -163,7 +163,7 @@ namespace ValriVia
          * Name:        SendDataPackage
          * Purpose:     Send package to Device
          * **/
-        private static void SendDataPackage()
+        private void SendDataPackage()
         {
             // Unlike CheckHIDDeviceFirst, this returns without raising any reply event.
             if (_usbHidPort == null || !_isSpecifiedDeviceExist)
@@ -192,8 +192,11 @@ namespace ValriVia
             }
             catch (Exception)
             {
-                // A send failure is swallowed, so the caller gets neither an exception nor a reply
-                // event.
+                // A send failure is reported as a failed command, as when no logger is found.
+                if (OnReplyOnCommandArrived != null)
+                {
+                    OnReplyOnCommandArrived(this, false);
+                }
                 return;
             }
         }
@@ -549,13 +552,13 @@ namespace ValriVia
                         {
                             List<DataModel> dataModelList = new List<DataModel>();
 
-                            // Byte 59 holds the record count. Every record gets the same value
-                            // from bytes 3..6, read least significant byte first. GetData sends
-                            // its offset most significant byte first. Record i is four bytes from
-                            // 7 + i * 4: Data1, then Data2.
+                            // Byte 59 holds the record count. Bytes 3..6 hold the first record's
+                            // offset, read least significant byte first, and record i's is i more.
+                            // GetData sends its offset most significant byte first. Record i is
+                            // four bytes from 7 + i * 4: Data1, then Data2.
                             for (int i = 0; i < ReceiveData[59]; i++)
                             {
-                                DataModel dataModel = new DataModel(ReceiveData[3] | (ReceiveData[4] << 8) | (ReceiveData[5] << 16) | (ReceiveData[6] << 24), ConvertByteToDecimal(ReceiveData, 7 + i * 4), ConvertByteToDecimal(ReceiveData, 9 + i * 4));
+                                DataModel dataModel = new DataModel((ReceiveData[3] | (ReceiveData[4] << 8) | (ReceiveData[5] << 16) | (ReceiveData[6] << 24)) + i, ConvertByteToDecimal(ReceiveData, 7 + i * 4), ConvertByteToDecimal(ReceiveData, 9 + i * 4));
                                 dataModelList.Add(dataModel);
                             }
                             OnDeviceDataArrived(this, dataModelList);
@@ -777,7 +780,11 @@ namespace ValriVia
             SendDataBuffer[0] = HIDService.START_TAG;
             SendDataBuffer[1] = HIDService.SET_CONFIGURATION_TAG;
             //3、	Reserved 0xff, 2 bytes.
+            SendDataBuffer[2] = 0xff;
+            SendDataBuffer[3] = 0xff;
             //4、	Record interval in second, 2 byte, MSB first.
+            SendDataBuffer[4] = (Byte)(configurationModel.Note >> 8);
+            SendDataBuffer[5] = (Byte)configurationModel.Note;
             //5、	Configure status 0x00 default, 0x01 configurated.  1 byte
             //6、	Configuration time, 6 bytes.
             SendDataBuffer[7] = (Byte)(configurationModel.ConfiguratedTime.Year - 1900);

@@ -130,6 +130,7 @@ namespace DralaRa.Tests
             Assert.Equal(2, data.Count);
             Assert.Equal(19.9M, data[0].Data1);
             Assert.Equal(-1.5M, data[0].Data2);
+            Assert.Equal(1, data[1].Offset);
             Assert.Equal(-3.2M, data[1].Data1);
             Assert.Equal(60M, data[1].Data2);
         }

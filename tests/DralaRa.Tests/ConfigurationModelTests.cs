@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ValriVia;
 using Xunit;
 
@@ -9,9 +10,13 @@ namespace DralaRa.Tests
         public void IntervalPartsFollowTheNoteAndBack()
         {
             ConfigurationModel configuration = new ConfigurationModel();
+            List<string> changed = new List<string>();
+            configuration.PropertyChanged += (sender, args) => changed.Add(args.PropertyName);
 
             configuration.Note = 3725;
             Assert.Equal(new[] { 1, 2, 5 }, new[] { configuration.Hours, configuration.Minutes, configuration.Seconds });
+            Assert.Subset(new HashSet<string>(changed), new HashSet<string> { "Hours", "Minutes", "Seconds", "Days" });
+            Assert.Equal(16000 * 3725 / 86400, configuration.Days);
 
             configuration.Hours = 2;
             Assert.Equal(7325, configuration.Note);
@@ -35,6 +40,15 @@ namespace DralaRa.Tests
 
             Assert.Equal(0M, configuration.HighLimitTemperature1);
             Assert.Equal(0, configuration.IntervalOfAlarm);
+        }
+
+        [Fact]
+        public void LimitsSurviveAFahrenheitRoundTrip()
+        {
+            ConfigurationModel configuration = new ConfigurationModel();
+
+            Assert.Equal(25.3M, configuration.FahrenheitToCelsius(configuration.CelsiusToFahrenheit(25.3M)));
+            Assert.Equal(-24.1M, configuration.FahrenheitToCelsius(configuration.CelsiusToFahrenheit(-24.1M)));
         }
 
         [Fact]

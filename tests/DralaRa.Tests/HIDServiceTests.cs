@@ -250,6 +250,7 @@ namespace DralaRa.Tests
             Assert.Equal(2, data.Count);
             Assert.Equal(-3.2M, data[0].Data1);
             Assert.Equal(60M, data[0].Data2);
+            Assert.Equal(2, data[1].Offset);
             Assert.Equal(25M, data[1].Data1);
             Assert.Equal(61.2M, data[1].Data2);
         }
