@@ -1,10 +1,17 @@
+using System;
+using System.Collections.Generic;
 using System.Timers;
 using UsbLibrary;
 
 
 namespace ValriVia
 {
-    #region HEAD
+    /// <summary>
+    /// Event signatures for the HID service; args holds the parsed device reply.
+    /// </summary>
+    public delegate void ConfigurationArrivedEventHandler(object sender, ConfigurationModel args);
+    public delegate void DeviceDataArrivedEventHandler(object sender, List<DataModel> args);
+    public delegate void DeviceDetectedStatusEventHandler(object sender, Boolean args);
     public delegate void DeviceInformationArrivedEventHandler(object sender, DeviceInformationModel args);
     public delegate void DeviceStatusArrivedEventHandler(object sender, DeviceStatusModel args);
     public delegate void DeviceRemarkArrivedEventHandler(object sender, string args);
@@ -14,5 +21,4 @@ namespace ValriVia
     /// </summary>
     public delegate void ReplyOnCommandArrivedEventHandler(object sender, bool args);
     public delegate void SetConfigurationSuccessEventHandler(object sender, bool args);
-    #endregion
 }

@@ -5,7 +5,6 @@ using System.Timers;
 
 namespace ValriVia
 {
-    #region TP1
     /// <summary>
     /// Members take implicit values 0, 1 and 2 in declaration order. Inserting or reordering
     /// members changes the number each device type maps to wherever the value is stored or compared
@@ -21,9 +20,7 @@ namespace ValriVia
         T1XD_EMR00,
         TP1XD_EMR00
     }
-    #endregion
 
-    #region Head
     /// <summary>
     /// Values are implicit and start at 0 in declaration order. Keep the order fixed if the number
     /// is read from or written to the device.
@@ -279,9 +276,7 @@ namespace ValriVia
         /// </summary>
         void StopRecording();
     }
-    #endregion
 
-    #region configuration
     /// <summary>
     /// Seven options with implicit values 0 to 6. Add new languages at the end so the numbers of
     /// existing ones stay the same.
@@ -299,7 +294,6 @@ namespace ValriVia
         Japanese,
         Portuguese
     }
-    #endregion
 
     /// <summary>
     /// Implicit values 0 and 1 in declaration order. Reordering them swaps which mode a stored
