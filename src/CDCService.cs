@@ -126,7 +126,6 @@ namespace ValriVia
 
             if (Check_Received_package(ReceiveBytes, GET_CONFIGURATION_TAG, 59))
             {
-                model = new ConfigurationModel();
                 model.IsValid                    = ByteToBool(ReceiveBytes, 3);
                 model.SectionNumber              = ReceiveBytes[4] << 8 | ReceiveBytes[5];
                 model.ConfigurationStatus        = (ConfigStatus)ReceiveBytes[6];
@@ -168,8 +167,8 @@ namespace ValriVia
                 // byte 34, 38 or 44 has its top bit set, the result is a negative int.
                 model.Note                       = ReceiveBytes[31] | ReceiveBytes[32] << 8 | ReceiveBytes[33] << 16 | ReceiveBytes[34] << 24;
                 model.DelayStartTime             = ReceiveBytes[35] | ReceiveBytes[36] << 8 | ReceiveBytes[37] << 16 | ReceiveBytes[38] << 24;
-                model.AlarmEnbled                = ReceiveBytes[39] == 0 ? false : true;
-                model.SoundAlarmEnbled           = ReceiveBytes[39] == 1 ? false : true;
+                model.AlarmEnbled                = ReceiveBytes[39] != 0;
+                model.SoundAlarmEnbled           = ReceiveBytes[39] != 1;
                 model.IntervalOfAlarm            = ReceiveBytes[41] | ReceiveBytes[42] << 8 | ReceiveBytes[43] << 16 | ReceiveBytes[44] << 24;
                 model.AlarmMode                  = (AlarmMode)ReceiveBytes[45];
                 // Bit 7 is the sign and the low 7 bits count half hours, as SetConfiguration
@@ -214,14 +213,11 @@ namespace ValriVia
 
             if (Check_Received_package(ReceiveBytes, GET_DATA_TAG, 60))
             {
-                list = new List<DataModel>();
-                DataModel temp;
                 // Byte 59 of the reply holds the record count. Bytes 3..6 hold the first record's
                 // offset, and record i's is i more. Record i is four bytes from 7 + i*4: Data1,
                 // then Data2.
                 for (int i = 0; i < ReceiveBytes[59]; i++){
-                    temp = new DataModel((ReceiveBytes[3] | ReceiveBytes[4] << 8 | ReceiveBytes[5] << 16 | ReceiveBytes[6] << 24) + i, ConvertByteToDecimal(ReceiveBytes, 7 + i*4), ConvertByteToDecimal(ReceiveBytes, 9 + i*4));
-                    list.Add(temp);
+                    list.Add(new DataModel((ReceiveBytes[3] | ReceiveBytes[4] << 8 | ReceiveBytes[5] << 16 | ReceiveBytes[6] << 24) + i, ConvertByteToDecimal(ReceiveBytes, 7 + i*4), ConvertByteToDecimal(ReceiveBytes, 9 + i*4)));
                 }
             }
 
@@ -251,7 +247,6 @@ namespace ValriVia
 
             if (Check_Received_package(ReceiveBytes, GET_DEVICE_INFORMATION_TAG, 34))
             {
-                model = new DeviceInformationModel();
                 model.IsValid                        = ByteToBool(ReceiveBytes, 3);
                 model.IsTestMode                     = ByteToBool(ReceiveBytes, 4);
                 // Only 1 maps to T1XD_EMR00, as SetDeviceInformation writes it. Any other value
@@ -297,10 +292,9 @@ namespace ValriVia
 
             if (Check_Received_package(ReceiveBytes, GET_DEVICE_STATUS_TAG, 39))
             {
-                model = new DeviceStatusModel();
                 model.IsValid                    = ByteToBool(ReceiveBytes, 3);
                 model.DeviceStatus               = (DeviceStatus)ReceiveBytes[4];
-                model.IsAlarming                 = ReceiveBytes[5] == 0 ? false : true;
+                model.IsAlarming                 = ReceiveBytes[5] != 0;
                 model.Battery                    = ReceiveBytes[6];
                 model.DeviceDateTimeNow          = GetDateTimeFromPacket(ReceiveBytes, 7);
                 // All 20 bytes are kept, including any NUL padding, unlike the other string
@@ -361,11 +355,10 @@ namespace ValriVia
 
             if (Check_Received_package(ReceiveBytes, GET_RUNNING_INFORMATION_TAG, 51))
             {
-                model = new RunningInformationModel();
                 // Bit masks on byte 3. Bytes 4..6 are not decoded.
-                model.IsInternalTemperatureAlarmed    = ((ReceiveBytes[3] & 0x01) == 0x01 ? true : false);
-                model.IsInternalHumidityAlarmed       = ((ReceiveBytes[3] & 0x02) == 0x02 ? true : false);
-                model.IsExternalTemperatureAlarmed    = ((ReceiveBytes[3] & 0x04) == 0x04 ? true : false);
+                model.IsInternalTemperatureAlarmed    = (ReceiveBytes[3] & 0x01) == 0x01;
+                model.IsInternalHumidityAlarmed       = (ReceiveBytes[3] & 0x02) == 0x02;
+                model.IsExternalTemperatureAlarmed    = (ReceiveBytes[3] & 0x04) == 0x04;
                 model.StartRunningTime                = GetDateTimeFromPacket(ReceiveBytes, 7);
                 model.Offset1                         = ReceiveBytes[13] | ReceiveBytes[14] << 8 | ReceiveBytes[15] << 16 | ReceiveBytes[16] << 24;
                 model.Offset2                         = ReceiveBytes[17] | ReceiveBytes[18] << 8 | ReceiveBytes[19] << 16 | ReceiveBytes[20] << 24;
@@ -751,9 +744,7 @@ namespace ValriVia
             // 300, which becomes 30.0, and 0xF6, 0xFF gives -10, which becomes -1.0.
             short temp    = (short)((data[offset + 1] << 8) + data[offset]);
             // Going through float can change the decimal representation.
-            decimal temp2 = Convert.ToDecimal((float)(temp) / 10);
-
-            return temp2;
+            return Convert.ToDecimal((float)(temp) / 10);
         }
 
         private static bool ByteToBool(byte[] data, int offset){

@@ -745,9 +745,7 @@ namespace ValriVia
         /// </summary>
         public decimal FahrenheitToCelsius(decimal temperature)
         {
-            decimal temp = (temperature * 10 - 320) * 5 / 9;
-            decimal temp1 = Math.Round(temp);
-            return temp1 / 10;
+            return Math.Round((temperature * 10 - 320) * 5 / 9) / 10;
         }
 
 

@@ -202,10 +202,10 @@ namespace ValriVia
         }
         public void ParseDataPackage(byte[] ReceiveData)
         {
-            // Replies begin with 0x55, not START_TAG, and anything else is dropped without a reply
-            // event. Byte 1 is the command code and byte 2 must be 0. The byte after the fields
+            // Replies begin with STOP_TAG, not START_TAG, and anything else is dropped without a
+            // reply event. Byte 1 is the command code and byte 2 must be 0. The byte after the fields
             // holds the XOR check code of every byte before it.
-            if (ReceiveData[0] != 0x55)
+            if (ReceiveData[0] != STOP_TAG)
                 return;
 
             bool bIsValid;
@@ -227,7 +227,7 @@ namespace ValriVia
                             // takes any nonzero value.
                             deviceStatusModel.IsValid = ByteToBool(ReceiveData, 3);
                             deviceStatusModel.DeviceStatus = (DeviceStatus)ReceiveData[4];
-                            deviceStatusModel.IsAlarming = ReceiveData[5] == 0x00 ? false : true;
+                            deviceStatusModel.IsAlarming = ReceiveData[5] != 0x00;
                             deviceStatusModel.Battery = ReceiveData[6];
                             deviceStatusModel.DeviceDateTimeNow = GetDateTimeFromPacket(ReceiveData, 7);
                             // Alias keeps its '\0' padding, unlike the other strings read here.
@@ -306,7 +306,7 @@ namespace ValriVia
                             configurationModel.ConfiguratedTime = GetDateTimeFromPacket(ReceiveData, 7);
                             // Byte 39 is the alarm switch written by SetConfiguration: 0x00 off,
                             // 0x01 alarm without sound, 0x02 alarm with sound.
-                            configurationModel.AlarmEnbled = ReceiveData[39] == 0x00 ? false : true;
+                            configurationModel.AlarmEnbled = ReceiveData[39] != 0x00;
                             configurationModel.IsFahrenheit = ByteToBool(ReceiveData, 30);
                             if (configurationModel.AlarmEnbled)
                             {
@@ -341,7 +341,7 @@ namespace ValriVia
                                     configurationModel.LowLimitHumidity2 = 2313M;
                                 }
                                 // Any nonzero value other than 0x01 counts as sound enabled.
-                                configurationModel.SoundAlarmEnbled = ReceiveData[39] == 0x01 ? false : true;
+                                configurationModel.SoundAlarmEnbled = ReceiveData[39] != 0x01;
                                 configurationModel.IntervalOfAlarm = ReceiveData[41] | (ReceiveData[42] << 8) | (ReceiveData[43] << 16) | (ReceiveData[44] << 24);
                                 configurationModel.AlarmMode = (AlarmMode)ReceiveData[45];
                             }
@@ -431,9 +431,9 @@ namespace ValriVia
                             RunningInformationModel runningInformationModel = new RunningInformationModel();
                             // Byte 3 is a bit set: bit 0 is the internal temperature alarm, bit 1
                             // internal humidity, bit 2 external temperature.
-                            runningInformationModel.IsInternalTemperatureAlarmed = ((ReceiveData[3] & 0x01) == 0x01) ? true : false;
-                            runningInformationModel.IsInternalHumidityAlarmed = ((ReceiveData[3] & 0x02) == 0x02) ? true : false;
-                            runningInformationModel.IsExternalTemperatureAlarmed = ((ReceiveData[3] & 0x04) == 0x04) ? true : false;
+                            runningInformationModel.IsInternalTemperatureAlarmed = (ReceiveData[3] & 0x01) == 0x01;
+                            runningInformationModel.IsInternalHumidityAlarmed = (ReceiveData[3] & 0x02) == 0x02;
+                            runningInformationModel.IsExternalTemperatureAlarmed = (ReceiveData[3] & 0x04) == 0x04;
                             runningInformationModel.StartRunningTime = GetDateTimeFromPacket(ReceiveData, 7);
                             runningInformationModel.Offset1 = ReceiveData[13] | (ReceiveData[14] << 8) | (ReceiveData[15] << 16) | (ReceiveData[16] << 24);
                             runningInformationModel.Offset2 = ReceiveData[17] | (ReceiveData[18] << 8) | (ReceiveData[19] << 16) | (ReceiveData[20] << 24);
@@ -558,8 +558,7 @@ namespace ValriVia
                             // four bytes from 7 + i * 4: Data1, then Data2.
                             for (int i = 0; i < ReceiveData[59]; i++)
                             {
-                                DataModel dataModel = new DataModel((ReceiveData[3] | (ReceiveData[4] << 8) | (ReceiveData[5] << 16) | (ReceiveData[6] << 24)) + i, ConvertByteToDecimal(ReceiveData, 7 + i * 4), ConvertByteToDecimal(ReceiveData, 9 + i * 4));
-                                dataModelList.Add(dataModel);
+                                dataModelList.Add(new DataModel((ReceiveData[3] | (ReceiveData[4] << 8) | (ReceiveData[5] << 16) | (ReceiveData[6] << 24)) + i, ConvertByteToDecimal(ReceiveData, 7 + i * 4), ConvertByteToDecimal(ReceiveData, 9 + i * 4)));
                             }
                             OnDeviceDataArrived(this, dataModelList);
                         }
@@ -637,12 +636,12 @@ namespace ValriVia
         private static Byte BoolToByte(Boolean b)
         {
             if (b)
-                return 0x01;
-            return 0x00;
+                return POSSITIVE;
+            return NEGATIVE;
         }
         private static Boolean ByteToBool(byte[] data, int offset)
         {
-            if (data[offset] == 0x01)
+            if (data[offset] == POSSITIVE)
                 return true;
             return false;
         }
@@ -665,8 +664,7 @@ namespace ValriVia
             // This reads a signed 16-bit value in tenths, least significant byte first. Example:
             // 0x0F 0xFF is 0xFF0F = -241, giving -24.1, and 0xFD 0x00 gives 25.3.
             short s = (short)((data[offset + 1] << 8) + data[offset]);
-            decimal Dec = System.Convert.ToDecimal(s / (float)10);
-            return Dec;
+            return System.Convert.ToDecimal(s / 10f);
         }
         //Interface-----------------------------------------------------------------------------
         public void GetDeviceInformation()
@@ -715,12 +713,12 @@ namespace ValriVia
             //17、	Calibration value of ADC, 1 bytes.
             //18、	Calibration value of ADC, 1 bytes.
             //19、	Calibration value of ADC, 1 bytes.
-            SendDataBuffer[19] = (Byte)deviceInformationModel.Calibration1;
-            SendDataBuffer[20] = (Byte)deviceInformationModel.Calibration2;
-            SendDataBuffer[21] = (Byte)deviceInformationModel.Calibration3;
-            SendDataBuffer[22] = (Byte)deviceInformationModel.Calibration4;
-            SendDataBuffer[23] = (Byte)deviceInformationModel.Calibration5;
-            SendDataBuffer[24] = (Byte)deviceInformationModel.Calibration6;
+            SendDataBuffer[19] = deviceInformationModel.Calibration1;
+            SendDataBuffer[20] = deviceInformationModel.Calibration2;
+            SendDataBuffer[21] = deviceInformationModel.Calibration3;
+            SendDataBuffer[22] = deviceInformationModel.Calibration4;
+            SendDataBuffer[23] = deviceInformationModel.Calibration5;
+            SendDataBuffer[24] = deviceInformationModel.Calibration6;
             //20、	Device serial number, ASCII 7 bytes + '\0'
             for (int i = 0; i < 8; i++)
                 SendDataBuffer[25 + i] = 0x00;
@@ -780,8 +778,8 @@ namespace ValriVia
             SendDataBuffer[0] = HIDService.START_TAG;
             SendDataBuffer[1] = HIDService.SET_CONFIGURATION_TAG;
             //3、	Reserved 0xff, 2 bytes.
-            SendDataBuffer[2] = 0xff;
-            SendDataBuffer[3] = 0xff;
+            SendDataBuffer[2] = HIDService.RESERVED_TAG;
+            SendDataBuffer[3] = HIDService.RESERVED_TAG;
             //4、	Record interval in second, 2 byte, MSB first.
             SendDataBuffer[4] = (Byte)(configurationModel.Note >> 8);
             SendDataBuffer[5] = (Byte)configurationModel.Note;
@@ -928,7 +926,7 @@ namespace ValriVia
             for (int i = 7; i < 57; i++)
                 SendDataBuffer[i] = 0x20;
             for (int i = 0; i < size; i++)
-                SendDataBuffer[i + 7] = (Byte)byteArr[i];
+                SendDataBuffer[i + 7] = byteArr[i];
             // The check code at 57 covers bytes 0..56, so writing the stop tag at 58 first does
             // not change it.
             SendDataBuffer[58] = HIDService.STOP_TAG;
