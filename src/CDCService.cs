@@ -742,9 +742,9 @@ namespace ValriVia
         {
             // Signed 16-bit value, low byte first, divided by 10. For example, 0x2C, 0x01 gives
             // 300, which becomes 30.0, and 0xF6, 0xFF gives -10, which becomes -1.0.
-            short temp    = (short)((data[offset + 1] << 8) + data[offset]);
+            short tenths = (short)((data[offset + 1] << 8) + data[offset]);
             // Going through float can change the decimal representation.
-            return Convert.ToDecimal((float)(temp) / 10);
+            return Convert.ToDecimal((float)(tenths) / 10);
         }
 
         private static bool ByteToBool(byte[] data, int offset){

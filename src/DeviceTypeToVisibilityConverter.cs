@@ -15,27 +15,27 @@ namespace ValriVia
         /// </summary>
         public object Convert(object value,Type targetType,object parameter,CultureInfo culture)
         {
-            DeviceType v = (DeviceType)value;
+            DeviceType deviceType = (DeviceType)value;
             // A null parameter throws NullReferenceException at the Equals call, and a non-string
             // one fails the cast, so bindings must always pass a string.
-            String t = (String)parameter;
-            if(t.Equals("0"))
+            String typeCode = (String)parameter;
+            if(typeCode.Equals("0"))
             {
-                if (v == DeviceType.T1XD_EMR00)
+                if (deviceType == DeviceType.T1XD_EMR00)
                 {
                     return Visibility.Visible;
                 }                
             }
-            else if(t.Equals("1"))
+            else if(typeCode.Equals("1"))
             {
-                if(v ==DeviceType.TH1XD_EMR00)
+                if(deviceType ==DeviceType.TH1XD_EMR00)
                 {
                     return Visibility.Visible;
                 }
             }
-            else if(t.Equals("2"))
+            else if(typeCode.Equals("2"))
             {
-                if(v == DeviceType.TP1XD_EMR00)
+                if(deviceType == DeviceType.TP1XD_EMR00)
                 {
                     return Visibility.Visible;
                 }

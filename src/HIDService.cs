@@ -366,21 +366,21 @@ namespace ValriVia
                             configurationModel.Note = ReceiveData[31] | (ReceiveData[32] << 8) | (ReceiveData[33] << 16) | (ReceiveData[34] << 24);
                             configurationModel.DelayStartTime = ReceiveData[35] | (ReceiveData[36] << 8) | (ReceiveData[37] << 16) | (ReceiveData[38] << 24);
 
-                            double hour, minute;
+                            double halfHours, timeZone;
                             // Bit 7 is the sign and the low 7 bits count half hours. Example: 0x8B
                             // gives -11 / 2 = -5.5, and 0x10 gives 8. The division is done in
                             // double, so half hours are kept.
                             if ((ReceiveData[46] & 0x80) == 0x80)
                             {
-                                hour = ReceiveData[46] & 0x7F;
-                                minute = -hour / 2;
+                                halfHours = ReceiveData[46] & 0x7F;
+                                timeZone = -halfHours / 2;
                             }
                             else
                             {
-                                hour = ReceiveData[46];
-                                minute = hour / 2;
+                                halfHours = ReceiveData[46];
+                                timeZone = halfHours / 2;
                             }
-                            configurationModel.TimeZone = minute;
+                            configurationModel.TimeZone = timeZone;
                             configurationModel.IsDisableStopFunction = ByteToBool(ReceiveData, 47);
                             configurationModel.IsMarkEventEnabled = ByteToBool(ReceiveData, 48);
                             // Any nonzero byte reads as Continuous_FIFO.
@@ -663,8 +663,8 @@ namespace ValriVia
         {
             // This reads a signed 16-bit value in tenths, least significant byte first. Example:
             // 0x0F 0xFF is 0xFF0F = -241, giving -24.1, and 0xFD 0x00 gives 25.3.
-            short s = (short)((data[offset + 1] << 8) + data[offset]);
-            return System.Convert.ToDecimal(s / 10f);
+            short tenths = (short)((data[offset + 1] << 8) + data[offset]);
+            return System.Convert.ToDecimal(tenths / 10f);
         }
         //Interface-----------------------------------------------------------------------------
         public void GetDeviceInformation()

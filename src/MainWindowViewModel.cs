@@ -19,7 +19,7 @@ namespace ValriVia
 
         /// <summary>
         /// Device replies arrive as events, and each handler below requests the next block. One
-        /// ShowDeviceMsg call therefore walks status, information, configuration, note, then
+        /// ShowDeviceMsg call therefore walks status, information, configuration, remark, then
         /// running information.
         /// </summary>
         IHIDService hIDService;
@@ -384,7 +384,7 @@ namespace ValriVia
         }
 
         /// <summary>
-        /// Configuration and note are written in two steps. The note goes out only after the
+        /// Configuration and remark are written in two steps. The remark goes out only after the
         /// configuration write reports success.
         /// </summary>
         private void OnSetConfigurationSuccessArrived(object sender, bool args)
@@ -498,7 +498,7 @@ namespace ValriVia
         }
 
         /// <summary>
-        /// An invalid configuration ends the chain before the note is read.
+        /// An invalid configuration ends the chain before the remark is read.
         /// </summary>
         void Device_OnConfigurationArrived(object sender, ConfigurationModel args)
         {
@@ -727,7 +727,7 @@ namespace ValriVia
 
                     }
                 }
-                // The success event then triggers the note write in
+                // The success event then triggers the remark write in
                 // OnSetConfigurationSuccessArrived.
                 hIDService.SetConfiguration(ConfigurationNow);
             }

@@ -153,7 +153,7 @@ namespace ValriVia
     /// <summary>
     /// Generic async service interface for PC connection
     /// This interface needs HID connection initialized correctly,
-    /// use HIDServices.InitializeHid() to initialize HID connection
+    /// use HIDService.FlushDevice() to initialize HID connection
     /// </summary>
     public interface IHIDService
     {
